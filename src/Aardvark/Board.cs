@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Utility;
+
+namespace Aardvark
+{
+    public class Board //Aardvark levels
+    {
+        public bool tested = false;
+        /// <summary>
+        /// Indexed [x, y], 16 columns by 12 rows, matching SerialBoard's row lists of 16.
+        /// </summary>
+        public int[,] bricks = new int[16,12];
+        public String name = "Unnamed Level";
+
+
+        public Board()
+        {
+            GameTasks.InitializeBoard(this);
+        }
+
+        public Rectangle boardtangle
+        {
+            get
+            {
+                return Resources.Textures.DrawingRectangle(
+                    GameTasks.GetBoardDrawX(0), GameTasks.GetBoardDrawY(0),
+                    GameTasks.GetBoardDrawX(16 - 2), GameTasks.GetBoardDrawY(12 - 2)
+                );
+            }
+        }
+
+        /// <summary>
+        /// Each list entry is one row of the grid. Any row or column beyond 16 by 12 wipes the grid
+        /// back to its initial state and stops reading that row. Rows after it still carry on with
+        /// the rows that follow.
+        /// </summary>
+        public void populateBricksFromSerialBoard(SerialBoard sb)
+        {
+            // Resets first so any cells the serial data does not cover keep initial values rather
+            // than the previous level's.
+            GameTasks.InitializeBoard(this);
+
+
+            name = sb.name;
+            tested = sb.tested;
+
+            int y = 0;
+            int x;
+            foreach (int[] column in sb.bricks)
+            {
+                for(x = 0; x <= column.GetUpperBound(0); x++)
+                {
+                    if (x <= 15 && y <= 11)
+                    {
+                        bricks[x, y] = column[x];
+                    }
+                    else
+                    {
+                        GameTasks.InitializeBoard(this);
+                        break;
+                    }
+                }
+                y++;
+            }
+        }
+    }
+
+
+    [Serializable()]
+    public class SerialBoard
+    {
+        public bool tested = false;
+        public String name = "Unnamed Level";
+        public List<int[]> bricks = new List<int[]>();
+
+        public SerialBoard()
+        {
+        }
+
+        public SerialBoard(Board board)
+        {
+            name = board.name;
+            tested = board.tested;
+
+            // Writes the grid row by row, each row 16 wide, because XmlSerializer cannot store a
+            // two-dimensional array.
+            foreach (int board_y in Enumerable.Range(0, 12))
+            {
+                int[] new_int = new int[16];
+
+                foreach (int board_x in Enumerable.Range(0, 16))
+                {
+                    new_int[board_x] = board.bricks[board_x, board_y];
+                }
+
+                bricks.Add(new_int);
+            }
+        }
+    }
+}
