@@ -80,7 +80,7 @@ namespace Aardvark
 
             // Opaque blending: the title texture overwrites the whole target regardless of
             // transition alpha.
-            spriteBatch.Begin(SpriteBlendMode.None);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
 
             GameTasks.Draw(spriteBatch, Resources.Textures.title,
                     Utility.SafeArea.fullScreen,

@@ -450,9 +450,9 @@ namespace Aardvark
                     {
                         if (x == encasedX && y == encasedY)
                         {
-                            if (GameObjects.board.bricks[x, y] == GameObjects.BlockValue(Color.TransparentWhite))
+                            if (GameObjects.board.bricks[x, y] == GameObjects.BlockValue(GameObjects.ballCaseColor))
                             {
-                                brickValues[x, y] = GameObjects.BlockValue(Color.TransparentWhite);
+                                brickValues[x, y] = GameObjects.BlockValue(GameObjects.ballCaseColor);
                             }
                             else
                             {
@@ -535,7 +535,7 @@ namespace Aardvark
                         Rectangle xOnlyTangle = GameObjects.bricktangleEncased(x, y);
                         if (xOnlyTangle.Intersects(rectangle))
                         {
-                            if (brickValues[x, y] != GameObjects.BlockValue(Color.TransparentWhite))
+                            if (brickValues[x, y] != GameObjects.BlockValue(GameObjects.ballCaseColor))
                             {
                                 alwaysCollide = true;
                             }

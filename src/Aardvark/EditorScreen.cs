@@ -9,7 +9,6 @@ namespace Aardvark
     using Microsoft.Xna.Framework.GamerServices;
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Input;
-    using Microsoft.Xna.Framework.Net;
     using Microsoft.Xna.Framework.Storage;
     using Players;
     #endregion
@@ -303,7 +302,7 @@ namespace Aardvark
             ScreenManager.GraphicsDevice.Clear(ClearOptions.Target, Color.Black, 0, 0);
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.NonPremultiplied);
 
             GameTasks.Draw(spriteBatch, Resources.Textures.editorBackground, Resources.Textures.TextureRectangle(Resources.Textures.editorBackground, Utility.SafeArea.safeArea.Left, 0), Color.White, 0f);
 
@@ -313,7 +312,7 @@ namespace Aardvark
             // The preview texture follows the block colour; TransparentWhite stands for a ball
             // case, drawn with its own texture in White.
             Color color = GameObjects.BlockColor(GameObjects.BlockColorReorder[cursorColor]);
-            if (color == Color.TransparentWhite)
+            if (color == GameObjects.ballCaseColor)
             {
                 texture = Resources.Textures.ballCase;
                 color = Color.White;

@@ -79,7 +79,7 @@ namespace Aardvark
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
             DrawCustom(gameTime, false, 500, 150);
             SpriteBatch sb = ScreenManager.SpriteBatch;
-            sb.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None);
+            sb.Begin(SpriteSortMode.FrontToBack, BlendState.NonPremultiplied);
             for (int i = 0; i < Levels.Count; i++)
             {
                 Board b = Levels.GetBoard(i);

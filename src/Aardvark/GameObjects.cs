@@ -166,8 +166,8 @@ namespace Aardvark
         public static int currentLevel = 0;
 
 
-        public static Color blankBrickColor = Color.TransparentBlack;
-        public static Color ballCaseColor = Color.TransparentWhite;
+        public static Color blankBrickColor = Color.Transparent;
+        public static Color ballCaseColor = new Color(255, 255, 255, 0);
         public static Color switchBlock1Color = Color.Chocolate;
         public static Color switchBlock2Color = Color.Chartreuse;
         public static Color dynamiteColor = Color.Yellow;

@@ -166,7 +166,7 @@ namespace Aardvark
                 {
                     // A ball is created at the centre of each ball-case brick and marked with its
                     // cell, so it can be released when that brick breaks.
-                    if(GameObjects.board.bricks[x, y] == GameObjects.BlockValue(Color.TransparentWhite))
+                    if(GameObjects.board.bricks[x, y] == GameObjects.BlockValue(GameObjects.ballCaseColor))
                     {
                         Ball encasedBall = Recycler.newBall(new Vector2 ()
                         {
@@ -879,7 +879,7 @@ namespace Aardvark
             switch (GameObjects.difficulty)
             {
                 case Difficulty.Easy:
-                    if (GameObjects.gameMode == GameMode.Arcade)
+                    if (GameObjects.gameMode == GameMode.arcade)
                     {
                         retVal = HighScoreMode.arcadeEasy;
                     }
@@ -889,7 +889,7 @@ namespace Aardvark
                     }
                     break;
                 case Difficulty.Normal:
-                    if (GameObjects.gameMode == GameMode.Arcade)
+                    if (GameObjects.gameMode == GameMode.arcade)
                     {
                         retVal = HighScoreMode.arcadeNormal;
                     }
@@ -899,7 +899,7 @@ namespace Aardvark
                     }
                     break;
                 case Difficulty.Hard:
-                    if (GameObjects.gameMode == GameMode.Arcade)
+                    if (GameObjects.gameMode == GameMode.arcade)
                     {
                         retVal = HighScoreMode.arcadeHard;
                     }
@@ -2020,7 +2020,7 @@ namespace Aardvark
                     }
 
                     GameObjects.score += 50;
-                    if (GameObjects.board.bricks[x, y] == GameObjects.BlockValue(Microsoft.Xna.Framework.Graphics.Color.White))
+                    if (GameObjects.board.bricks[x, y] == GameObjects.BlockValue(Color.White))
                     {
                         GameObjects.board.bricks[x, y] = GameObjects.BlockValue(Color.Silver);
                     }

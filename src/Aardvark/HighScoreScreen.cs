@@ -91,10 +91,10 @@ namespace Aardvark
                 {
                     repromptSignIn = false;
                     
-                    if (GameObjects.gameMode == GameMode.standard || GameObjects.gameMode == GameMode.coOp)
+                    if (GameObjects.gameMode == GameMode.arcade || GameObjects.gameMode == GameMode.coOp)
                     {
                         MessageBoxScreen signInMessageBox;
-                        if (GameObjects.gameMode == GameMode.standard)
+                        if (GameObjects.gameMode == GameMode.arcade)
                             signInMessageBox = new MessageBoxScreen("Please use the guide button to sign in\r\nif you wish to save your high score..", true, "Retry", "Cancel");
                         else
                         {
@@ -228,7 +228,7 @@ namespace Aardvark
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.NonPremultiplied);
             
             // Draw level background.
         

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Aardvark.Resources;
-using Aardvark.Utility;
+using Resources;
+using Utility;
 
 namespace Aardvark
 {

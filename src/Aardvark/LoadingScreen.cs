@@ -136,7 +136,7 @@ namespace Aardvark
                 SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
                 // The text fades in with the screen's transition.
-                Color fontColor = new Color(255, 255, 255, TransitionAlpha);
+                Color fontColor = new Color(255, 255, 255, (int)TransitionAlpha);
 
                 spriteBatch.Begin();
 

@@ -99,7 +99,7 @@ namespace Aardvark
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.NonPremultiplied);
             Color c = Color.White;
             // Fades in by 2 alpha per update over the first 128 updates, then holds full alpha.
             // After update 292 (20 * 14 + 12) it fades out by 2 per update, e.g. update 300 gives

@@ -202,7 +202,7 @@ namespace Aardvark
             Vector2 titlePosition = font.MeasureString(menuTitle) / 2;
             Vector2 titlePositionTwo = new Vector2(Utility.SafeArea.centerX, 100);
 
-            Color titleColor = new Color(192, 192, 192, TransitionAlpha);
+            Color titleColor = new Color(192, 192, 192, (int)TransitionAlpha);
             float titleScale = 1.25f;
 
             // The title starts at y 100 and rises by up to 100 pixels as the screen transitions.

@@ -143,7 +143,7 @@ namespace Aardvark
 
             // The background and the text use the same tint, so both fade in and out together with
             // the transition.
-            Color messageBackground = new Color(255, 255, 255, TransitionAlpha);
+            Color messageBackground = new Color(255, 255, 255, (int)TransitionAlpha);
 
 
             spriteBatch.Begin();

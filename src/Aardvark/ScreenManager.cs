@@ -335,7 +335,7 @@ namespace Aardvark
 
             spriteBatch.Draw(blankTexture,
                              new Rectangle(0, 0, viewport.Width, viewport.Height),
-                             new Color(0, 0, 0, (byte)alpha));
+                             new Color(0, 0, 0, alpha));
 
             spriteBatch.End();
         }
@@ -351,7 +351,7 @@ namespace Aardvark
 
             spriteBatch.Draw(blankTexture,
                              new Rectangle(0, 0, viewport.Width, viewport.Height),
-                             new Color(255, 255, 255, (byte)alpha));
+                             new Color(255, 255, 255, alpha));
 
             spriteBatch.End();
         }

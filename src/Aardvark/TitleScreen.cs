@@ -77,7 +77,7 @@ namespace Aardvark
             ScreenManager.GraphicsDevice.Clear(ClearOptions.Target, Color.Black, 0, 0);
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.NonPremultiplied);
 
             GameTasks.Draw(spriteBatch, Resources.Textures.title, Utility.SafeArea.fullScreen, Color.White, 0f);
             
