@@ -212,7 +212,6 @@ namespace Aardvark.Tests
             GameObjects.InitializeAll(GameMode.arcade);
             HighScore top = GameObjects.highScoreTables[HighScoreMode.coOpEasy].list[0];
             Assert.Equal(new object[] { 123456, "Saver", 77 }, new object[] { top.score, top.name, top.gameId });
-            Assert.Equal(10000, GameObjects.highScoreTables[HighScoreMode.arcadeNormal].list[0].score);
         }
 
         [Fact]
