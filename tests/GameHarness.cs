@@ -148,6 +148,16 @@ namespace Aardvark.Tests
         }
 
         /// <summary>
+        /// Escape once any earlier pause menu has gone, as a player waits for it to fade.
+        /// </summary>
+        public PauseMenuScreen Pause()
+        {
+            FramesUntil(() => !Screens.OfType<PauseMenuScreen>().Any() && (Focused is GameplayScreen || Focused is EditorScreen));
+            Press(Keys.Escape);
+            return Assert.IsType<PauseMenuScreen>(Focused);
+        }
+
+        /// <summary>
         /// Breaks every brick that has to go, then runs the level-end tally and presses on.
         /// </summary>
         public void BeatLevel()

@@ -138,8 +138,7 @@ namespace Aardvark.Tests
         public void PauseResumesOrQuitsToTheMainMenu()
         {
             game.StartGame("Tester", "Arcade", "Normal");
-            game.Press(Keys.Escape);
-            PauseMenuScreen pause = Assert.IsType<PauseMenuScreen>(game.Focused);
+            PauseMenuScreen pause = game.Pause();
             Assert.Equal(new[] { "Resume", "Purchase Full Game!", "Quit Game" }, TestGame.MenuTexts(pause));
             Ball ball = GameObjects.balls.Single();
             int spawnCounter = ball.spawnCounter;
@@ -151,8 +150,7 @@ namespace Aardvark.Tests
             game.Frames(1);
             Assert.True(ball.spawnCounter < spawnCounter);
 
-            game.FramesUntil(() => !game.Screens.OfType<PauseMenuScreen>().Any());
-            game.Press(Keys.Escape);
+            game.Pause();
             game.ChooseAll("Quit Game");
             game.Press(Keys.Space);
             game.FramesUntil(() => game.Focused is MainMenuScreen);
