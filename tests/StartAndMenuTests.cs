@@ -78,7 +78,7 @@ namespace Aardvark.Tests
             Assert.Equal("Options", TestGame.MenuText((MainMenuScreen)game.Focused));
 
             GameObjects.musicVolume = 3;
-            GameTasks.LoadOptions();
+            GameObjects.deviceManager.PromptForDevice();
             Assert.Equal(0, GameObjects.musicVolume);
         }
 

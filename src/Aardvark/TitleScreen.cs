@@ -83,7 +83,7 @@ namespace Aardvark
             
             // The prompt is hidden while the main or option menu is stacked on top.
             if (!ScreenManager.ContainsScreen("Aardvark.MainMenuScreen") && 
-                !ScreenManager.ContainsScreen("Aardvark.OptionMenuScreen"))
+                !ScreenManager.ContainsScreen("Aardvark.OptionsMenuScreen"))
             {
                 GameTasks.DrawPressAToContinue(spriteBatch, 420, Color.White);
             }
