@@ -117,6 +117,15 @@ namespace Aardvark.Tests
             Assert.True(GameObjects.board.tested);
             Assert.Equal(4, GameObjects.board.bricks[5, 5]);
             Assert.Equal(GameObjects.BlockValue(Color.Gold), GameObjects.board.bricks[0, 0]);
+
+            game.Pause();
+            game.ChooseAll("Test Current Level");
+            game.EnterGame();
+            game.Pause();
+            game.ChooseAll("Quit Game");
+            game.Press(Keys.Space);
+            game.FramesUntil(() => game.Focused is EditorScreen);
+            Assert.Equal(4, GameObjects.board.bricks[5, 5]);
         }
 
         [Fact]
