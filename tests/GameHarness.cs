@@ -163,7 +163,6 @@ namespace Aardvark.Tests
         public void BeatLevel()
         {
             int level = GameObjects.currentLevel;
-            GameMode mode = GameObjects.gameMode;
             for (int x = 0; x < Levels.gridWidth; x++)
                 for (int y = 0; y < Levels.gridHeight; y++)
                     GameObjects.board.bricks[x, y] = -1;
