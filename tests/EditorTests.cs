@@ -21,8 +21,6 @@ namespace Aardvark.Tests
             game.ChooseAll("Level Editor");
             game.FramesUntil(() => game.Focused is EditorScreen);
             game.Frames(2);
-            GameTasks.InitializeBoard();
-            GameObjects.unsavedLevel = false;
             return (EditorScreen)game.Focused;
         }
 
@@ -126,6 +124,13 @@ namespace Aardvark.Tests
             game.Press(Keys.Space);
             game.FramesUntil(() => game.Focused is EditorScreen);
             Assert.Equal(4, GameObjects.board.bricks[5, 5]);
+            Assert.True(GameObjects.board.tested);
+
+            // Opened again from the main menu, the editor starts a new, saved, untested board.
+            OpenEditor();
+            Assert.Equal(-1, GameObjects.board.bricks[5, 5]);
+            Assert.False(GameObjects.board.tested);
+            Assert.False(GameObjects.unsavedLevel);
         }
 
         [Fact]

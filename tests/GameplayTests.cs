@@ -65,6 +65,10 @@ namespace Aardvark.Tests
             game.LoseBalls();
             Assert.Equal(1, GameObjects.lives);
             Assert.Equal(2, GameObjects.balls.Count);
+
+            // One press of Space moves both players on by one level.
+            game.BeatLevel();
+            Assert.Equal(1, GameObjects.currentLevel);
         }
 
         [Fact]
@@ -318,6 +322,15 @@ namespace Aardvark.Tests
             Assert.Equal(5, GameObjects.currentLevel);
             Assert.Equal(4321, GameObjects.score);
             Assert.False(GameTasks.LoadGame(GameMode.arcade, Difficulty.Hard));
+
+            // A write that fails, as on a full disk, leaves the previous save whole.
+            string temp = Path.Combine(TestGame.SavedGames, "Rounder_arcade_Easy.tmp");
+            File.CreateSymbolicLink(temp, "/dev/full");
+            GameObjects.currentLevel = 1;
+            GameTasks.SaveGame();
+            File.Delete(temp);
+            Assert.True(GameTasks.LoadGame(GameMode.arcade, Difficulty.Easy));
+            Assert.Equal(5, GameObjects.currentLevel);
         }
     }
 }

@@ -48,9 +48,9 @@ namespace Aardvark
             // on the first frame.
             checkForButtonUp = true;
 
-            // Prepares game objects in play-test mode; LoadContent then uses that mode to tell a
+            // Prepares game objects in the current mode; LoadContent then uses that mode to tell a
             // fresh editor from a return after testing.
-            GameObjects.InitializeAll(GameMode.playTest, false);
+            GameObjects.InitializeAll(GameObjects.gameMode, false);
         }
 
         public override void LoadContent()
@@ -71,7 +71,7 @@ namespace Aardvark
             if (GameObjects.gameMode != GameMode.playTest)
             {
                 GameObjects.unsavedLevel = false;
-                GameTasks.InitializeBoard();
+                GameObjects.board = new Board();
             }
             else
             {

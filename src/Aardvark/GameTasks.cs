@@ -343,8 +343,10 @@ namespace Aardvark
                         "_" + GameObjects.difficulty.ToString() + ".xml");
                     tempFilename = filename.Replace(".xml", ".tmp");
                     // The save is written to a .tmp file first. The real file is replaced only
-                    // after that, so a failed write never destroys the previous save.
-                    stream = File.Open(tempFilename, FileMode.Create); 
+                    // after that, so a failed write never destroys the previous save. The stream
+                    // has no buffer of its own, so a failed write throws in Serialize, not again
+                    // on Close.
+                    stream = new FileStream(tempFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.None, 0);
                     XmlSerializer xmlSer = new XmlSerializer(typeof(SaveGame));
                     SaveGame saveGame = new SaveGame();
                     xmlSer.Serialize(stream, saveGame);
@@ -352,7 +354,8 @@ namespace Aardvark
 
                 catch (Exception)
                 {
-
+                    // A failed write leaves its temp file unused, so it never replaces the save.
+                    tempFilename = "";
                 }
                 finally
                 {
@@ -364,9 +367,8 @@ namespace Aardvark
 
                 try
                 {
-                    // The old file is deleted only if a temp file exists to replace it. If
-                    // serialization failed before the temp file was created, the previous save
-                    // stays.
+                    // The old file is deleted only if a temp file was written whole to replace
+                    // it. If the write failed, the previous save stays.
                     if (File.Exists(filename))
                     {
                         if (File.Exists(tempFilename))
@@ -504,7 +506,7 @@ namespace Aardvark
                     storageContainer = GameObjects.deviceManager.Device.OpenContainer("Aardvark");
                     filename = Path.Combine(storageContainer.Path, "options.xml");
                     tempFilename = filename.Replace(".xml", ".tmp");
-                    stream = File.Open(tempFilename, FileMode.Create);
+                    stream = new FileStream(tempFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.None, 0);
                     XmlSerializer xmlSer = new XmlSerializer(typeof(SerialOptions));
                     xmlSer.Serialize(stream, new SerialOptions());
 
@@ -512,7 +514,8 @@ namespace Aardvark
 
                 catch (Exception)
                 {
-
+                    // As in SaveGame, a failed write never replaces the options file.
+                    tempFilename = "";
                 }
                 finally
                 {
@@ -637,14 +640,15 @@ namespace Aardvark
                         filename = Path.Combine( storageContainer.Path, string.Format("highscores-{0}{1}.xml", highScoreTable.mode.ToString(),
                             difficulty ));
                         tempFilename = filename.Replace(".xml", ".tmp");
-                        stream = File.Open(tempFilename, FileMode.Create); 
+                        stream = new FileStream(tempFilename, FileMode.Create, FileAccess.ReadWrite, FileShare.None, 0);
                         xmlSer = new XmlSerializer(typeof(SerialHighScores));
                         xmlSer.Serialize(stream, new SerialHighScores(highScoreTable, GameObjects.difficulty));
                     }
 
                     catch (Exception)
                     {
-
+                        // As in SaveGame, a failed write never replaces the table's file.
+                        tempFilename = "";
                     }
                     finally
                     {
@@ -778,7 +782,7 @@ namespace Aardvark
                 {
                     // Custom levels are written straight to board-<n>.xml with no temp file.
                     string filename = Path.Combine( container.Path ,string.Format("board-{0}.xml", levelNumber));        
-                    stream = File.Open(filename, FileMode.Create);
+                    stream = new FileStream(filename, FileMode.Create, FileAccess.ReadWrite, FileShare.None, 0);
                     // Create the file.
                     SerialBoard serialBoard = new SerialBoard(GameObjects.board);
 
@@ -1117,7 +1121,8 @@ namespace Aardvark
                 {
                     PlayerIndex playerIndex;
                     // Any player's A, B or Start continues. The Space key is checked only for
-                    // player one, so on a keyboard it is read once per loop pass.
+                    // player one, and the first press found ends the loop, so the level is
+                    // advanced once.
                     if (input.IsNewButtonPress(Buttons.A, player.PlayerIndex, out playerIndex) ||
                         input.IsNewButtonPress(Buttons.B, player.PlayerIndex, out playerIndex) ||
                         input.IsNewButtonPress(Buttons.Start, player.PlayerIndex, out playerIndex) ||
@@ -1135,6 +1140,7 @@ namespace Aardvark
                         ballsRemaining = 0;
                         powerBallsRemaining = 0;
                         bonusPoints.Clear();
+                        break;
                     }
                 }
 

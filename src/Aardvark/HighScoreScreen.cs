@@ -203,13 +203,14 @@ namespace Aardvark
 
         }
         /// <summary>
-        /// Only the controller that dismissed the screen stays as a player; all others are cleared
-        /// before the title.
+        /// Only the controller that dismissed the screen stays as a player; all others are cleared,
+        /// and this screen closes, before the title.
         /// </summary>
         void goToTitleScreen(PlayerIndex whocares)
         {
             Players.Manager.ClearPlayers();
             Players.Manager.AddPlayer(whocares);
+            ExitScreen();
             ScreenManager.AddScreen(new BackgroundScreen());
             ScreenManager.AddScreen(new TitleScreen());
 
@@ -233,10 +234,9 @@ namespace Aardvark
             // Draw level background.
         
             tileOffsetY--;
-            // Evaluated left to right as (tileOffsetY % Height) * 100, so it is zero whenever the
-            // offset is a multiple of the texture height. With height 64, the offset returns to 0
-            // at -64.
-            if (tileOffsetY % Resources.Textures.menuBackground.Height * 100 == 0)
+            // The offset returns to 0 when its drawn half is a whole texture height: with height
+            // 64, at -128.
+            if (tileOffsetY % (Resources.Textures.menuBackground.Height * 2) == 0)
                 tileOffsetY = 0;
             
             // Halving the offset scrolls the background one pixel every two frames.

@@ -141,11 +141,11 @@ namespace Aardvark
                 spriteBatch.Begin();
 
                 // The background scrolls diagonally at half a pixel per draw. Both offsets reset
-                // only on a draw where each is a multiple of the texture's size. Example: a 64×32
-                // texture resets at 64.
+                // only on a draw where each drawn half is a multiple of the texture's size.
+                // Example: a 64×32 texture resets at 128.
                 tileOffsetX++;
                 tileOffsetY++;
-                if ( tileOffsetX % Resources.Textures.menuBackground.Width == 0 && tileOffsetY % Resources.Textures.menuBackground.Height == 0 ) {
+                if ( tileOffsetX % (Resources.Textures.menuBackground.Width * 2) == 0 && tileOffsetY % (Resources.Textures.menuBackground.Height * 2) == 0 ) {
                     tileOffsetX = 0;
                     tileOffsetY = 0;
                 }

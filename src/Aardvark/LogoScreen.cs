@@ -103,11 +103,11 @@ namespace Aardvark
             Color c = Color.White;
             // Fades in by 2 alpha per update over the first 128 updates, then holds full alpha.
             // After update 292 (20 * 14 + 12) it fades out by 2 per update, e.g. update 300 gives
-            // 255 - 16 = 239, and update 419 gives 1.
+            // 255 - 16 = 239, update 419 gives 1, and it stays at 0 from update 420 on.
             if (displayTimer < 128)
                 c.A = (byte)(displayTimer * 2);
             else if (displayTimer > 20 * 14 + 12)
-                c.A = (byte)(255 - (displayTimer - (20 * 14 + 12)) * 2);
+                c.A = (byte)Math.Max(0, 255 - (displayTimer - (20 * 14 + 12)) * 2);
            
 
             GameTasks.Draw(spriteBatch, 

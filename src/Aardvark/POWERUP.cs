@@ -201,14 +201,14 @@ namespace Aardvark
                                         newBalls.Add(newBall);
                                         ballCount++;
                                         if (ballCount >= 80)
-                                            break;
+                                            goto addNewBalls;
 
                                         newBall = Recycler.newBall(recentBall.position, false, null);
                                         newBall.velocity = GameTasks.RotateVector(recentBall.velocity, -4f);
                                         newBalls.Add(newBall);
                                         ballCount++;
                                         if (ballCount >= 80)
-                                            break;
+                                            goto addNewBalls;
 
                                         if (type != PowerUps.threeBall)
                                         {
@@ -218,14 +218,14 @@ namespace Aardvark
                                             newBalls.Add(newBall);
                                             ballCount++;
                                             if (ballCount >= 80)
-                                                break;
+                                                goto addNewBalls;
 
                                             newBall = Recycler.newBall(recentBall.position, false, null);
                                             newBall.velocity = GameTasks.RotateVector(recentBall.velocity, -2);
                                             newBalls.Add(newBall);
                                             ballCount++;
                                             if (ballCount >= 80)
-                                                break;
+                                                goto addNewBalls;
 
                                         }
                                         if (type == PowerUps.nineBall)
@@ -236,32 +236,35 @@ namespace Aardvark
                                             newBalls.Add(newBall);
                                             ballCount++;
                                             if (ballCount >= 80)
-                                                break;
+                                                goto addNewBalls;
 
                                             newBall = Recycler.newBall(recentBall.position, false, null);
                                             newBall.velocity = GameTasks.RotateVector(recentBall.velocity, -3);
                                             newBalls.Add(newBall);
                                             ballCount++;
                                             if (ballCount >= 80)
-                                                break;
+                                                goto addNewBalls;
 
                                             newBall = Recycler.newBall(recentBall.position, false, null);
                                             newBall.velocity = GameTasks.RotateVector(recentBall.velocity, 1);
                                             newBalls.Add(newBall);
                                             ballCount++;
                                             if (ballCount >= 80)
-                                                break;
+                                                goto addNewBalls;
 
                                             newBall = Recycler.newBall(recentBall.position, false, null);
                                             newBall.velocity = GameTasks.RotateVector(recentBall.velocity, -1);
                                             newBalls.Add(newBall);
                                             ballCount++;
                                             if (ballCount >= 80)
-                                                break;
+                                                goto addNewBalls;
 
                                         }
                                     }
 
+                                    // At 80 balls the splitting stops, and the balls made so far
+                                    // are still added.
+                                    addNewBalls:
                                     foreach (Ball ball in newBalls)
                                     {
                                         GameObjects.balls.Add(ball);
@@ -342,7 +345,8 @@ namespace Aardvark
                                     break;
 
                             }
-
+                            // Only the first paddle that overlaps catches the pickup.
+                            break;
 
                         }
 
