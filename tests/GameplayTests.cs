@@ -182,7 +182,7 @@ namespace Aardvark.Tests
             GameObjects.board.bricks[0, 0] = GameObjects.BlockValue(GameObjects.dynamiteColor);
             GameTasks.BrickCollide(300, 0, 0, false, true);
             Assert.Equal(-1, GameObjects.board.bricks[0, 0]);
-            Assert.Equal(3, GameObjects.exlosionDelays.Count);
+            Assert.Equal(3, GameObjects.explosionDelays.Count);
             Assert.Single(GameObjects.explosions);
         }
 
@@ -203,7 +203,7 @@ namespace Aardvark.Tests
             Assert.Equal(-1, GameObjects.board.bricks[6, 5]);
             Assert.Equal(-1, GameObjects.board.bricks[7, 6]);
             Assert.Equal(4, GameObjects.board.bricks[9, 9]);
-            Assert.Empty(GameObjects.exlosionDelays);
+            Assert.Empty(GameObjects.explosionDelays);
         }
 
         [Fact]

@@ -68,7 +68,7 @@ namespace Aardvark
             score = 0;
 
             explosions.Clear();
-            exlosionDelays.Clear();
+            explosionDelays.Clear();
             pewPewPews.Clear();
 
             GameObjects.gameMode = gameMode;
@@ -187,7 +187,7 @@ namespace Aardvark
         public static List<Ball> balls = new List<Ball>();
         public static List<PewPewPew> pewPewPews = new List<PewPewPew>();
         public static List<Explosion> explosions = new List<Explosion>();
-        public static List<ExplosionDelay> exlosionDelays = new List<ExplosionDelay>();
+        public static List<ExplosionDelay> explosionDelays = new List<ExplosionDelay>();
         public static List<PowerUp> powerUps = new List<PowerUp>();
         public static Board board = new Board();
         public static Board editorBoard = new Board();

@@ -98,8 +98,8 @@ namespace Aardvark
             // Encased balls are rebuilt from the board after the ball list is cleared, so a new
             // round always starts with one ball for each encased brick.
             InitializeEncasedBalls();
-            Recycler.explosionDelays.AddRange(GameObjects.exlosionDelays);
-            GameObjects.exlosionDelays.Clear();
+            Recycler.explosionDelays.AddRange(GameObjects.explosionDelays);
+            GameObjects.explosionDelays.Clear();
             Recycler.pewPewPews.AddRange(GameObjects.pewPewPews);
             GameObjects.pewPewPews.Clear();
             Recycler.powerUps.AddRange(GameObjects.powerUps);
@@ -1970,24 +1970,24 @@ namespace Aardvark
                 GameObjects.explosions.Add(Recycler.newExplosion(boardX, boardY, 192, 81));
                 if (x > 0)
                 {
-                    GameObjects.exlosionDelays.Add(Recycler.newExplosionDelay(x - 1, y, wait));
+                    GameObjects.explosionDelays.Add(Recycler.newExplosionDelay(x - 1, y, wait));
                     if (y > 0)
-                        GameObjects.exlosionDelays.Add(Recycler.newExplosionDelay(x - 1, y - 1, wait));
+                        GameObjects.explosionDelays.Add(Recycler.newExplosionDelay(x - 1, y - 1, wait));
                     if (y < Levels.gridHeight - 1)
-                        GameObjects.exlosionDelays.Add(Recycler.newExplosionDelay(x - 1, y + 1, wait));
+                        GameObjects.explosionDelays.Add(Recycler.newExplosionDelay(x - 1, y + 1, wait));
                 }
                 if (x < Levels.gridWidth - 1)
                 {
-                    GameObjects.exlosionDelays.Add(Recycler.newExplosionDelay(x + 1, y, wait));
+                    GameObjects.explosionDelays.Add(Recycler.newExplosionDelay(x + 1, y, wait));
                     if (y > 0)
-                        GameObjects.exlosionDelays.Add(Recycler.newExplosionDelay(x + 1, y - 1, wait));
+                        GameObjects.explosionDelays.Add(Recycler.newExplosionDelay(x + 1, y - 1, wait));
                     if (y < Levels.gridHeight - 1)
-                        GameObjects.exlosionDelays.Add(Recycler.newExplosionDelay(x + 1, y + 1, wait));
+                        GameObjects.explosionDelays.Add(Recycler.newExplosionDelay(x + 1, y + 1, wait));
                 }
                 if (y > 0)
-                    GameObjects.exlosionDelays.Add(Recycler.newExplosionDelay(x, y - 1, wait));
+                    GameObjects.explosionDelays.Add(Recycler.newExplosionDelay(x, y - 1, wait));
                 if (y < Levels.gridHeight - 1)
-                    GameObjects.exlosionDelays.Add(Recycler.newExplosionDelay(x, y + 1, wait));
+                    GameObjects.explosionDelays.Add(Recycler.newExplosionDelay(x, y + 1, wait));
             }
             // This branch is for breakable bricks only. Gold, switch, regen-on, empty and value-17
             // cells go to the else branch and are never removed here.

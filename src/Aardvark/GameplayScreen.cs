@@ -128,13 +128,13 @@ namespace Aardvark
                 explosion.Update();
             Recycle(GameObjects.explosions, Recycler.explosions, explosion => explosion.destroy);
 
-            foreach (ExplosionDelay explosionDelay in GameObjects.exlosionDelays.ToArray())
+            foreach (ExplosionDelay explosionDelay in GameObjects.explosionDelays.ToArray())
             {
                 explosionDelay.Update();
                 if (explosionDelay.done)
                     GameTasks.BrickCollide(GameTasks.GetBoardDrawX(explosionDelay.x), explosionDelay.x, explosionDelay.y, false, false);
             }
-            Recycle(GameObjects.exlosionDelays, Recycler.explosionDelays, explosionDelay => explosionDelay.done);
+            Recycle(GameObjects.explosionDelays, Recycler.explosionDelays, explosionDelay => explosionDelay.done);
 
             // The switch blocks change places when the countdown that a hit started runs out.
             if (GameObjects.switchCountDown > 0)
