@@ -149,7 +149,7 @@ namespace Aardvark
 		// --------------------------------------------------------------------
 		public void Update()
 		{
-            bool xBallPaddleCollide = false;
+            bool xBallWallCollide = false;
             // Vertical movement runs before horizontal, so a brick hit flips only the axis whose
             // step caused the overlap.
             if (isActive == true)
@@ -231,7 +231,7 @@ namespace Aardvark
                             velocity.X = -velocity.X;
                             // Wall hits on the sides are only flagged here; the sound plays once
                             // after the paddle check, and not while encased.
-                            xBallPaddleCollide = true;
+                            xBallWallCollide = true;
                             break;
                         }
                         continue;
@@ -242,7 +242,7 @@ namespace Aardvark
                         if (velocity.X > 0)
                         {
                             velocity.X = -velocity.X;
-                            xBallPaddleCollide = true;
+                            xBallWallCollide = true;
                             break;
                         }
                         continue;
@@ -287,7 +287,7 @@ namespace Aardvark
                     }
                 }
 
-                if (xBallPaddleCollide == true && encased == false)
+                if (xBallWallCollide == true && encased == false)
                 {
                     Resources.Audio.Play(SoundEffects.ballHitWall, GameTasks.GetPanFromX(this.position.X));
                 }
@@ -532,8 +532,8 @@ namespace Aardvark
                             alwaysCollide = true;
                         }
 
-                        Rectangle xOnlyTangle = GameObjects.bricktangleEncased(x, y);
-                        if (xOnlyTangle.Intersects(rectangle))
+                        Rectangle encasedRectangle = GameObjects.bricktangleEncased(x, y);
+                        if (encasedRectangle.Intersects(rectangle))
                         {
                             if (brickValues[x, y] != GameObjects.BlockValue(GameObjects.ballCaseColor))
                             {
@@ -591,11 +591,11 @@ namespace Aardvark
 		/// </summary>
 		private void enforceMinBallSpeed()
 		{
-			double absVelocityY = Math.Sqrt((velocity.Y * velocity.Y)
+			double velocityLength = Math.Sqrt((velocity.Y * velocity.Y)
 				+ (velocity.X * velocity.X));
 
 			// min speed 2.55
-			while ((absVelocityY * speed) < 2.55f)
+			while ((velocityLength * speed) < 2.55f)
 			{
 				speed += 0.1f;
 			}

@@ -37,25 +37,25 @@ namespace Aardvark
         /// back to its initial state and stops reading that row. Rows after it still carry on with
         /// the rows that follow.
         /// </summary>
-        public void populateBricksFromSerialBoard(SerialBoard sb)
+        public void populateBricksFromSerialBoard(SerialBoard serialBoard)
         {
             // Resets first so any cells the serial data does not cover keep initial values rather
             // than the previous level's.
             GameTasks.InitializeBoard(this);
 
 
-            name = sb.name;
-            tested = sb.tested;
+            name = serialBoard.name;
+            tested = serialBoard.tested;
 
             int y = 0;
             int x;
-            foreach (int[] column in sb.bricks)
+            foreach (int[] row in serialBoard.bricks)
             {
-                for(x = 0; x <= column.GetUpperBound(0); x++)
+                for(x = 0; x <= row.GetUpperBound(0); x++)
                 {
                     if (x <= 15 && y <= 11)
                     {
-                        bricks[x, y] = column[x];
+                        bricks[x, y] = row[x];
                     }
                     else
                     {
@@ -87,16 +87,16 @@ namespace Aardvark
 
             // Writes the grid row by row, each row 16 wide, because XmlSerializer cannot store a
             // two-dimensional array.
-            foreach (int board_y in Enumerable.Range(0, 12))
+            foreach (int y in Enumerable.Range(0, 12))
             {
-                int[] new_int = new int[16];
+                int[] row = new int[16];
 
-                foreach (int board_x in Enumerable.Range(0, 16))
+                foreach (int x in Enumerable.Range(0, 16))
                 {
-                    new_int[board_x] = board.bricks[board_x, board_y];
+                    row[x] = board.bricks[x, y];
                 }
 
-                bricks.Add(new_int);
+                bricks.Add(row);
             }
         }
     }

@@ -105,11 +105,11 @@ namespace Aardvark
                 // Recount from 64 each frame so placing, erasing and undoing all keep the count
                 // right without tracking each edit.
                 casesLeft = 64;
-                for (int y = 0; y <= GameObjects.board.bricks.GetUpperBound(0); y++)
+                for (int x = 0; x <= GameObjects.board.bricks.GetUpperBound(0); x++)
                 {
-                    for (int x = 0; x <= GameObjects.board.bricks.GetUpperBound(1); x++)
+                    for (int y = 0; y <= GameObjects.board.bricks.GetUpperBound(1); y++)
                     {
-                        if (GameObjects.board.bricks[y, x] == GameObjects.BlockValue(GameObjects.ballCaseColor))
+                        if (GameObjects.board.bricks[x, y] == GameObjects.BlockValue(GameObjects.ballCaseColor))
                         {
                             casesLeft--;
                         }
@@ -309,7 +309,7 @@ namespace Aardvark
             GameTasks.DrawBoard(spriteBatch, false, false);
 
             Texture2D texture;
-            // The preview texture follows the block colour; TransparentWhite stands for a ball
+            // The preview texture follows the block colour; ballCaseColor stands for a ball
             // case, drawn with its own texture in White.
             Color color = GameObjects.BlockColor(GameObjects.BlockColorReorder[cursorColor]);
             if (color == GameObjects.ballCaseColor)
@@ -334,24 +334,24 @@ namespace Aardvark
                 texture = Resources.Textures.box;
             }
 
-            Color myColor = new Color(200, 190, 150);
+            Color frameColor = new Color(200, 190, 150);
             flashCount += 0.2f;
             // Sine swings from -63 to 63 and negatives are clamped to 0, so the cursor frame
             // pulses bright for half of each cycle and holds the base colour otherwise.
             byte delta = (byte)Utility.Limit.Float((float)Math.Sin(flashCount) * 63, 0, 255);
             int tempInt = 0;
-            myColor.A = (byte)255; //this one stays the same
+            frameColor.A = (byte)255; //this one stays the same
             // delta / 3 adds at most 21, so 200 rises to 221 at most and the clamp never cuts in.
-            tempInt = myColor.R + (delta / 3);
-            myColor.R = (byte)Utility.Limit.Int(tempInt, 0, 255);
-            tempInt = myColor.G + (delta / 3);
-            myColor.G = (byte)Utility.Limit.Int(tempInt, 0, 255);
-            tempInt = myColor.B + (delta / 3);
-            myColor.B = (byte)Utility.Limit.Int(tempInt, 0, 255);
+            tempInt = frameColor.R + (delta / 3);
+            frameColor.R = (byte)Utility.Limit.Int(tempInt, 0, 255);
+            tempInt = frameColor.G + (delta / 3);
+            frameColor.G = (byte)Utility.Limit.Int(tempInt, 0, 255);
+            tempInt = frameColor.B + (delta / 3);
+            frameColor.B = (byte)Utility.Limit.Int(tempInt, 0, 255);
             // Frame is 2 pixels wider on each side than the 60 by 25 block, giving a 64 by 29
             // outline.
             GameTasks.Draw(spriteBatch, Resources.Textures.box, Resources.Textures.DrawingRectangle(
-                    GameTasks.GetBoardDrawX(cursorX) - 2, GameTasks.GetBoardDrawY(cursorY) - 2, 64, 29), myColor, .9f);
+                    GameTasks.GetBoardDrawX(cursorX) - 2, GameTasks.GetBoardDrawY(cursorY) - 2, 64, 29), frameColor, .9f);
             // Dynamite takes a coloured fill under its outline; the depths .909 and .91 keep the
             // outline above the fill when sorted FrontToBack.
             if (color == GameObjects.dynamiteColor)
@@ -375,38 +375,38 @@ namespace Aardvark
                 new Vector2(Utility.SafeArea.safeArea.Left + 64, Utility.SafeArea.safeArea.Top), Color.White, 0f,
                 Vector2.Zero, 1f, SpriteEffects.None, 0.11f);
 
-            Color color2;
-            string text2;
+            Color testedColor;
+            string testedText;
             if (GameObjects.board.tested)
             {
-                color2 = Color.Lime;
-                text2 = "Tested";
+                testedColor = Color.Lime;
+                testedText = "Tested";
             }
             else
             {
-                color2 = Color.Red;
-                text2 = "Untested";
+                testedColor = Color.Red;
+                testedText = "Untested";
             }
             
-            Color color1;
-            string text1;
+            Color savedColor;
+            string savedText;
             if (GameObjects.unsavedLevel)
             {
-                color1 = Color.Red;
-                text1 = "Unsaved";
+                savedColor = Color.Red;
+                savedText = "Unsaved";
             }
             else
             {
-                color1 = Color.Lime;
-                text1 = "Saved";
+                savedColor = Color.Lime;
+                savedText = "Saved";
             }
-            Color tempColor = Color.Black;
-            tempColor.A = 128;
+            Color outlineColor = Color.Black;
+            outlineColor.A = 128;
 
-            GameTasks.DrawStringWithOutline(spriteBatch, text2, new Vector2(Utility.SafeArea.safeArea.Right - Resources.Textures.gameFont.MeasureString(text2).X, Utility.SafeArea.safeArea.Top), color2, tempColor, 1, .1f, 2);
+            GameTasks.DrawStringWithOutline(spriteBatch, testedText, new Vector2(Utility.SafeArea.safeArea.Right - Resources.Textures.gameFont.MeasureString(testedText).X, Utility.SafeArea.safeArea.Top), testedColor, outlineColor, 1, .1f, 2);
             // Measuring both words plus a space puts the saved label left of the tested label,
             // with both flush to the safe area's right edge.
-            GameTasks.DrawStringWithOutline(spriteBatch, text1, new Vector2(Utility.SafeArea.safeArea.Right - Resources.Textures.gameFont.MeasureString(text2 + " " + text1).X, Utility.SafeArea.safeArea.Top), color1, tempColor, 1, .1f, 2);
+            GameTasks.DrawStringWithOutline(spriteBatch, savedText, new Vector2(Utility.SafeArea.safeArea.Right - Resources.Textures.gameFont.MeasureString(testedText + " " + savedText).X, Utility.SafeArea.safeArea.Top), savedColor, outlineColor, 1, .1f, 2);
 
             spriteBatch.End();
 

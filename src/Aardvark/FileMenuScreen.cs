@@ -25,29 +25,29 @@ namespace Aardvark
             // Levels is cleared first so that board i in Levels is slot i, which Draw relies on
             // for the row at index i.
             Levels.ClearBoards();
-            SerialBoard b;
-            string playCount = "";
+            SerialBoard serialBoard;
+            string tested = "";
             for (int r = 0; r < 10; r++)
             {
                 // An empty slot comes back as null. A blank board stands in for it so there are
                 // always ten boards and ten rows.
-                b = GameTasks.LoadBoard(r,false);
-                if (b == null)
+                serialBoard = GameTasks.LoadBoard(r,false);
+                if (serialBoard == null)
                 {
-                    b = new SerialBoard();
+                    serialBoard = new SerialBoard();
                 }
 
-                playCount = b.tested.ToString();
+                tested = serialBoard.tested.ToString();
                 
-                Levels.AddBoard(b);
+                Levels.AddBoard(serialBoard);
                 // Two spaces pad "1)" to "9)" so they line up with "10)".
-                string fn = "  ";
+                string padding = "  ";
                 if (r == 9)
                 {
-                    fn = "";
+                    padding = "";
                 }
 
-                menuRows.Add(new MenuEntry(fn + (r + 1).ToString() + ")                               " + playCount, r));
+                menuRows.Add(new MenuEntry(padding + (r + 1).ToString() + ")                               " + tested, r));
                 // Indexing by r works because one row is added per pass. The entry id r comes back
                 // as e.ID in LevelSelected.
                 menuRows[r].Selected += LevelSelected;

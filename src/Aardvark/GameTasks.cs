@@ -256,8 +256,8 @@ namespace Aardvark
         {
             // Converts degrees to radians (pi/180) before rotating about Z. For example, 90
             // degrees turns (1,0) into about (0,1).
-            float num = degrees * 0.01745329f;
-            return Vector2.Transform(vector, Matrix.CreateRotationZ(num));
+            float radians = degrees * 0.01745329f;
+            return Vector2.Transform(vector, Matrix.CreateRotationZ(radians));
         }
 
         #endregion
@@ -410,7 +410,7 @@ namespace Aardvark
                         
                         string filename = "";
                         string tempFilename = "";
-                        bool doRetVal = false;
+                        bool nothingToLoad = false;
 
                         filename = Path.Combine( storageContainer.Path, player.name + "_" + gameMode.ToString() +
                             "_" + difficulty.ToString() + ".xml");
@@ -420,10 +420,10 @@ namespace Aardvark
                         // method returns false.
                         if (!File.Exists(filename) && !File.Exists(tempFilename))
                         {
-                            doRetVal = true;
+                            nothingToLoad = true;
                         }
 
-                        if (!doRetVal)
+                        if (!nothingToLoad)
                         {
                             // If only the temp file exists, because a save stopped between delete
                             // and move, it is loaded instead.
@@ -565,17 +565,17 @@ namespace Aardvark
                     storageContainer = GameObjects.deviceManager.Device.OpenContainer("Aardvark");
                     string filename = "";
                     string tempFilename = "";
-                    bool doRetVal = false;
+                    bool nothingToLoad = false;
 
                     filename = Path.Combine(storageContainer.Path, "options.xml");
                     tempFilename = filename.Replace(".xml", ".tmp");
 
                     if (!File.Exists(filename) && !File.Exists(tempFilename))
                     {
-                        doRetVal = true;
+                        nothingToLoad = true;
                     }
 
-                    if (!doRetVal)
+                    if (!nothingToLoad)
                     {
                         if (!File.Exists(filename))
                         {
@@ -699,7 +699,7 @@ namespace Aardvark
                     string filename = "";
                     string tempFilename = "";
                     string difficulty = "";
-                    bool doRetVal = false;
+                    bool nothingToLoad = false;
                     XmlSerializer xmlSer;
 
                     // Each table is loaded from its own file, using the same rules as in
@@ -707,7 +707,7 @@ namespace Aardvark
                     // tables after the one that failed.
                     foreach (HighScores highScoreTable in GameObjects.highScoreTables.Values)
                     {
-                        doRetVal = false;
+                        nothingToLoad = false;
                         if (highScoreTable.difficulty != Difficulty.Normal)
                         {
                             difficulty = "-" + highScoreTable.difficulty.ToString();
@@ -723,10 +723,10 @@ namespace Aardvark
 
                         if (!File.Exists(filename) && !File.Exists(tempFilename))
                         {
-                            doRetVal = true;
+                            nothingToLoad = true;
                         }
 
-                        if (!doRetVal)
+                        if (!nothingToLoad)
                         {
                             if (!File.Exists(filename))
                             {
@@ -2071,19 +2071,19 @@ namespace Aardvark
                 powerup = Utility.Randomizer.Int(0, 9);
             }
             // The difficulty term is 1 on easy, 2 on normal and 3 on hard.
-            int someIntForDifficulty = 1;
+            int difficultyTerm = 1;
             switch(GameObjects.difficulty)
             {
                 case (Difficulty.Normal):
-                    someIntForDifficulty = 2;
+                    difficultyTerm = 2;
                     break;
                 case (Difficulty.Hard):
-                    someIntForDifficulty = 3;
+                    difficultyTerm = 3;
                     break;
             }
             // The range is 12 + type + difficulty, and a drop happens only when the roll is 1.
             // Higher type numbers and harder difficulties therefore drop less often.
-            if (Utility.Randomizer.Int(12+powerup+someIntForDifficulty) == 1)
+            if (Utility.Randomizer.Int(12+powerup+difficultyTerm) == 1)
             {
                 // VelnefenMode overrides the type to 8 after the drop is decided, so it changes
                 // what drops but not how often.

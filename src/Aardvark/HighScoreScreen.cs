@@ -118,8 +118,8 @@ namespace Aardvark
                 {
                     // Cleared first so the score is added once, although Update runs every frame.
                     GameObjects.needToAddScoreToHighScoresMaybe = false;
-                    HighScoreMode hsm = GameTasks.getHighScoreMode();
-                    if (GameObjects.highScoreTables.ContainsKey(hsm))
+                    HighScoreMode highScoreMode = GameTasks.getHighScoreMode();
+                    if (GameObjects.highScoreTables.ContainsKey(highScoreMode))
                     {
                         // Names of signed-in players are joined in list order and guests are
                         // skipped, e.g. two signed-in players give "first & second".
@@ -142,7 +142,7 @@ namespace Aardvark
                         if (allGuests == false)
                         {
                             newHighScore = new HighScore(GameObjects.score, playerNames.Trim(), GameObjects.gameId);
-                            GameObjects.highScoreTables[hsm].AddScore(newHighScore, true);
+                            GameObjects.highScoreTables[highScoreMode].AddScore(newHighScore, true);
                         }
                     }
                 }
@@ -206,10 +206,10 @@ namespace Aardvark
         /// Only the controller that dismissed the screen stays as a player; all others are cleared,
         /// and this screen closes, before the title.
         /// </summary>
-        void goToTitleScreen(PlayerIndex whocares)
+        void goToTitleScreen(PlayerIndex playerIndex)
         {
             Players.Manager.ClearPlayers();
-            Players.Manager.AddPlayer(whocares);
+            Players.Manager.AddPlayer(playerIndex);
             ExitScreen();
             ScreenManager.AddScreen(new BackgroundScreen());
             ScreenManager.AddScreen(new TitleScreen());
@@ -244,11 +244,11 @@ namespace Aardvark
 
             if (GameObjects.gameMode != GameMode.custom && GameObjects.gameMode != GameMode.customCoOp)
             {
-                HighScoreMode hsm = GameTasks.getHighScoreMode();
-                if (GameObjects.highScoreTables.ContainsKey(hsm))
+                HighScoreMode highScoreMode = GameTasks.getHighScoreMode();
+                if (GameObjects.highScoreTables.ContainsKey(highScoreMode))
                 {
                     int counter = 0;
-                    HighScores hs = GameObjects.highScoreTables[hsm];
+                    HighScores hs = GameObjects.highScoreTables[highScoreMode];
                     Color c = Color.Silver;
                     foreach (HighScore h in hs.list)
                     {
@@ -270,8 +270,8 @@ namespace Aardvark
             }
             else
             {
-                float width = Utility.Drawing.CenterStringX(Resources.Textures.gameFont, "Game Over");
-                GameTasks.DrawStringWithShadow(spriteBatch, "Game Over", new Vector2(width, Utility.SafeArea.safeArea.Top + 200), Color.Gray, 0.111f);
+                float x = Utility.Drawing.CenterStringX(Resources.Textures.gameFont, "Game Over");
+                GameTasks.DrawStringWithShadow(spriteBatch, "Game Over", new Vector2(x, Utility.SafeArea.safeArea.Top + 200), Color.Gray, 0.111f);
             }
 
             spriteBatch.End();
@@ -289,10 +289,10 @@ namespace Aardvark
             if (!promptFinished)
             {
                 promptToSignIn = false;
-                HighScoreMode hsm = GameTasks.getHighScoreMode();
-                if (GameObjects.highScoreTables.ContainsKey(hsm))
+                HighScoreMode highScoreMode = GameTasks.getHighScoreMode();
+                if (GameObjects.highScoreTables.ContainsKey(highScoreMode))
                 {
-                    if (GameObjects.highScoreTables[hsm].CheckForHighScore(GameObjects.score) && GameObjects.needToAddScoreToHighScoresMaybe)
+                    if (GameObjects.highScoreTables[highScoreMode].CheckForHighScore(GameObjects.score) && GameObjects.needToAddScoreToHighScoresMaybe)
                     {
                         foreach (Players.Player p in GameObjects.players)
                         {

@@ -183,26 +183,26 @@ namespace Aardvark
             }
         }
 
-        public void populateFromSerialHighScores(SerialHighScores shs)
+        public void populateFromSerialHighScores(SerialHighScores serialHighScores)
         {
             valid = true;
-            HighScore h;
-            string nom;
-            int gid;
-            // Marked valid even when shs is empty; a missing name becomes "error" and a missing id
-            // 0. Entries go through AddScore, so the ten-entry cap and name matching apply.
-            for (int i = 0; i < shs.scores.Count; ++i)
+            HighScore highScore;
+            string name;
+            int gameId;
+            // Marked valid even when serialHighScores is empty; a missing name becomes "error" and a
+            // missing id 0. Entries go through AddScore, so the ten-entry cap and name matching apply.
+            for (int i = 0; i < serialHighScores.scores.Count; ++i)
             {
-                if (shs.names.Count > i)
-                    nom = shs.names[i];
+                if (serialHighScores.names.Count > i)
+                    name = serialHighScores.names[i];
                 else
-                    nom = "error";
-                if (shs.gameIds.Count > i)
-                    gid = shs.gameIds[i];
+                    name = "error";
+                if (serialHighScores.gameIds.Count > i)
+                    gameId = serialHighScores.gameIds[i];
                 else
-                    gid = 0;
-                h = new HighScore(shs.scores[i], nom, gid);
-                this.AddScore(h, false);
+                    gameId = 0;
+                highScore = new HighScore(serialHighScores.scores[i], name, gameId);
+                this.AddScore(highScore, false);
             }
         }
     }

@@ -175,8 +175,8 @@ namespace Aardvark
                 Audio.Play(SoundEffects.select);
                 if (Gamer.SignedInGamers.Count > (int)e.PlayerIndex)
                 {
-                    SignedInGamer player = Gamer.SignedInGamers[e.PlayerIndex];
-                    if (player.IsSignedInToLive)
+                    SignedInGamer gamer = Gamer.SignedInGamers[e.PlayerIndex];
+                    if (gamer.IsSignedInToLive)
                     {
                         try
                         {

@@ -199,17 +199,17 @@ namespace Aardvark
                 menuEntry.Draw(this, position, isSelected, gameTime);
             }
             // Half the measured size is used as the origin so the title centres on its position.
-            Vector2 titlePosition = font.MeasureString(menuTitle) / 2;
-            Vector2 titlePositionTwo = new Vector2(Utility.SafeArea.centerX, 100);
+            Vector2 titleOrigin = font.MeasureString(menuTitle) / 2;
+            Vector2 titlePosition = new Vector2(Utility.SafeArea.centerX, 100);
 
             Color titleColor = new Color(192, 192, 192, (int)TransitionAlpha);
             float titleScale = 1.25f;
 
             // The title starts at y 100 and rises by up to 100 pixels as the screen transitions.
-            titlePositionTwo.Y -= transitionOffset * 100;
+            titlePosition.Y -= transitionOffset * 100;
             
-            spriteBatch.DrawString(font, menuTitle, titlePositionTwo + new Vector2(0, 0), titleColor, 0,
-                                   titlePosition, titleScale, SpriteEffects.None, 0);
+            spriteBatch.DrawString(font, menuTitle, titlePosition + new Vector2(0, 0), titleColor, 0,
+                                   titleOrigin, titleScale, SpriteEffects.None, 0);
             spriteBatch.End();
 
 

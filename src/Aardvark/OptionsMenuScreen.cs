@@ -128,9 +128,9 @@ namespace Aardvark
             Resources.Audio.Play(SoundEffects.cancel);
 
             // Puts the main menu back with the cursor on the entry that opened Options.
-            MainMenuScreen mms = new MainMenuScreen(MenuType.main, 0, 0);
-            mms.selectedEntry = lastSelected;
-            ScreenManager.AddScreen(mms);
+            MainMenuScreen mainMenu = new MainMenuScreen(MenuType.main, 0, 0);
+            mainMenu.selectedEntry = lastSelected;
+            ScreenManager.AddScreen(mainMenu);
 
             // Options are saved on leaving the menu, not on each change.
             GameTasks.SaveOptions();

@@ -201,11 +201,11 @@ namespace Aardvark {
 		/// </summary>
 		private void clearMenuEntrySelected(object sender, PlayerIndexEventArgs e) {
 			Resources.Audio.Play(SoundEffects.select);
-			MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen("Are you sure you want to clear this level?\nUnsaved changes will be lost.");
+			MessageBoxScreen confirmClearMessageBox = new MessageBoxScreen("Are you sure you want to clear this level?\nUnsaved changes will be lost.");
 
-			confirmQuitMessageBox.Accepted += ConfirmClearMessageBoxAccepted;
+			confirmClearMessageBox.Accepted += ConfirmClearMessageBoxAccepted;
 
-			ScreenManager.AddScreen(confirmQuitMessageBox);
+			ScreenManager.AddScreen(confirmClearMessageBox);
 
 		}
 		/// <summary>

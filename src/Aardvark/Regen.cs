@@ -15,7 +15,7 @@ namespace Aardvark
 
         public static void reset()
         {
-            bool playSound = false;
+            bool soundPlayed = false;
             for (int j = 0; j <= regenBricks.GetUpperBound(0); j++)
             {
                 for (int i = 0; i <= regenBricks.GetUpperBound(1); i++)
@@ -25,10 +25,10 @@ namespace Aardvark
                         // All running timers jump to -50 together; the sound plays only once
                         // however many cells reset.
                         regenBricks[j, i] = -50;
-                        if (!playSound)
+                        if (!soundPlayed)
                         {
                             Resources.Audio.Play(SoundEffects.switchBlock, -0.15f, GameTasks.GetPanFromX(GameTasks.GetBoardDrawX(j)));
-                            playSound = true;
+                            soundPlayed = true;
                         }
                     }
                 }

@@ -34,17 +34,17 @@ namespace Aardvark.Players
 			/* Need to set up player info within game for profiles after signing in. Will've already
 			 * been done for the initial player(s) who signs in prior to lobby. */
 			SignedInGamerCollection s = Gamer.SignedInGamers;
-			foreach(SignedInGamer sg in s)
+			foreach(SignedInGamer gamer in s)
 			{
-				if (sg.IsGuest == false && sg.PlayerIndex == newPlayer.PlayerIndex)
+				if (gamer.IsGuest == false && gamer.PlayerIndex == newPlayer.PlayerIndex)
 				{
-					newPlayer.name = sg.Gamertag;
-					newPlayer.moveWithRightStick = sg.GameDefaults.MoveWithRightThumbStick;
+					newPlayer.name = gamer.Gamertag;
+					newPlayer.moveWithRightStick = gamer.GameDefaults.MoveWithRightThumbStick;
 					// Any failure while fetching the picture is swallowed, so the name and
 					// settings still apply and the player still counts as signed in.
 					try
 					{
-						newPlayer.gamerPicture = sg.GetProfile().GamerPicture;
+						newPlayer.gamerPicture = gamer.GetProfile().GamerPicture;
 					}
 					catch{}
 					newPlayer.guest = false;
