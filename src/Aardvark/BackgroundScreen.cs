@@ -74,10 +74,6 @@ namespace Aardvark
         {
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
-            Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
-            Rectangle fullscreen = new Rectangle(0, 0, viewport.Width, viewport.Height);
-            byte fade = TransitionAlpha;
-
             // Opaque blending: the title texture overwrites the whole target regardless of
             // transition alpha.
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque);

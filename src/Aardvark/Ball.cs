@@ -270,7 +270,7 @@ namespace Aardvark
                         // Horizontal speed follows where the paddle was hit: the center sends it
                         // straight up and either end gives 1.5 times MaxBallSpeed toward that
                         // side.
-                        float pan = ((float)distanceFromCenter * 1.5f) / paddleHalfWidth;
+                        float pan = (distanceFromCenter * 1.5f) / paddleHalfWidth;
                         velocity.X = pan * GameTasks.MaxBallSpeed;
 
                         // vibration
@@ -278,7 +278,7 @@ namespace Aardvark
                         float rightStrength = 0;
                         // Maps the hit point to 0 at the paddle's left end and 1 at its right end,
                         // so rumble is split between the two motors.
-                        float position = (float)distanceFromCenter / (float)player.size.Width + 0.5f;
+                        float position = (float)distanceFromCenter / player.size.Width + 0.5f;
                         leftStrength = 1.0f - position;
                         rightStrength = position;
                         VibratorManager.Add(player.PlayerIndex, leftStrength, rightStrength, 10, false);
@@ -474,7 +474,6 @@ namespace Aardvark
 
 			bool alwaysCollide = false;
             bool neverCollide = false;
-            bool returnValue = false;
 			for (int x = GameTasks.GetBoardBlockX((int)this.position.X - 1); x <= GameTasks.GetBoardBlockX((int)this.position.X + 20); x++)
 			{
 				for (int y = GameTasks.GetBoardBlockY((int)this.position.Y - 1); y <= GameTasks.GetBoardBlockY((int)this.position.Y + 20); y++)
@@ -555,13 +554,8 @@ namespace Aardvark
                 {
                     this.encased = false;
                 }
-                returnValue = alwaysCollide;
             }
-            else
-            {
-                returnValue = alwaysCollide;
-            }
-			return returnValue;
+			return alwaysCollide;
 		}
 
 		public Texture2D texture

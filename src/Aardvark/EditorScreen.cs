@@ -339,15 +339,11 @@ namespace Aardvark
             // Sine swings from -63 to 63 and negatives are clamped to 0, so the cursor frame
             // pulses bright for half of each cycle and holds the base colour otherwise.
             byte delta = (byte)Utility.Limit.Float((float)Math.Sin(flashCount) * 63, 0, 255);
-            int tempInt = 0;
-            frameColor.A = (byte)255; //this one stays the same
+            frameColor.A = 255; //this one stays the same
             // delta / 3 adds at most 21, so 200 rises to 221 at most and the clamp never cuts in.
-            tempInt = frameColor.R + (delta / 3);
-            frameColor.R = (byte)Utility.Limit.Int(tempInt, 0, 255);
-            tempInt = frameColor.G + (delta / 3);
-            frameColor.G = (byte)Utility.Limit.Int(tempInt, 0, 255);
-            tempInt = frameColor.B + (delta / 3);
-            frameColor.B = (byte)Utility.Limit.Int(tempInt, 0, 255);
+            frameColor.R = (byte)Utility.Limit.Int(frameColor.R + (delta / 3), 0, 255);
+            frameColor.G = (byte)Utility.Limit.Int(frameColor.G + (delta / 3), 0, 255);
+            frameColor.B = (byte)Utility.Limit.Int(frameColor.B + (delta / 3), 0, 255);
             // Frame is 2 pixels wider on each side than the 60 by 25 block, giving a 64 by 29
             // outline.
             GameTasks.Draw(spriteBatch, Resources.Textures.box, Resources.Textures.DrawingRectangle(

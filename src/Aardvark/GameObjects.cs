@@ -236,8 +236,7 @@ namespace Aardvark
         {
             for (int colorNumber = 0; colorNumber <= maxBlockColorNumber; colorNumber++)
             {
-                Color color2 = BlockColor(colorNumber);
-                if(color2 == color)
+                if(BlockColor(colorNumber) == color)
                 {
                     return colorNumber;
                 }

@@ -278,9 +278,7 @@ namespace Aardvark
                 player.guest = true;
             }
 
-            SignedInGamerCollection signedInGamers = Gamer.SignedInGamers;
-
-            foreach (SignedInGamer gamer in signedInGamers)
+            foreach (SignedInGamer gamer in Gamer.SignedInGamers)
             {
                 foreach (Players.Player player in GameObjects.players)
                 {
@@ -1527,9 +1525,7 @@ namespace Aardvark
                     if (brick > -1)
                     {
                         float offset = 0;
-                        bool regenShake = false;
-                        Color color = Color.White;
-                        color = GameObjects.BlockColor(brick);
+                        Color color = GameObjects.BlockColor(brick);
 
                         Texture2D texture;
 
@@ -1563,7 +1559,6 @@ namespace Aardvark
                                 if (GameObjects.switchCountDown > 0)
                                 {
                                     shakeRumble = .002f;
-                                    regenShake = true;
                                     color.R = Utility.Limit.Byte(color.R - GameObjects.switchCountDown * 3);
                                     color.G = Utility.Limit.Byte(color.G - GameObjects.switchCountDown * 3);
                                     color.B = Utility.Limit.Byte(color.B - GameObjects.switchCountDown * 3);
@@ -1595,7 +1590,6 @@ namespace Aardvark
                                 if (GameObjects.switchCountDown > 0)
                                 {
                                     shakeRumble = .001f;
-                                    regenShake = true;
                                     // The on block does the reverse of the off block. It darkens
                                     // by 150 - countdown*3, which is 3 at a countdown of 49 and
                                     // approaches 150, and its offset runs 10 - countdown/5. The
@@ -1674,13 +1668,9 @@ namespace Aardvark
                                 // to 227, and green is (64 + flashThis/2)*2, about 66 to 190, with
                                 // blue at 0. The block pulses from deep orange to yellow.
                                 int flashThis = (int)(System.Math.Sin(flashCount) * 63);
-                                int someVal = 0;
-
-                                someVal = 196 + flashThis / 2;
-                                color.R = (byte)Utility.Limit.Int(someVal, 0, 255);
-                                someVal = 64 + flashThis / 2;
-                                color.G = (byte)Utility.Limit.Int(someVal * 2, 0, 255);
-                                color.B = (byte)0;
+                                color.R = (byte)Utility.Limit.Int(196 + flashThis / 2, 0, 255);
+                                color.G = (byte)Utility.Limit.Int((64 + flashThis / 2) * 2, 0, 255);
+                                color.B = 0;
                             }
                         }
                         else
@@ -1697,9 +1687,7 @@ namespace Aardvark
                     }
                     else if (thumbnail)
                     {
-                        Texture2D texture;
-                        texture = Resources.Textures.box;
-                        GameTasks.DrawWithShadow(spriteBatch, texture, null,
+                        GameTasks.DrawWithShadow(spriteBatch, Resources.Textures.box, null,
                             Resources.Textures.DrawingRectangle(drawX, drawY, blockWidth, blockHeight), Color.Black, .5f, 0f, shadows);
                     }
                 }
@@ -1852,9 +1840,9 @@ namespace Aardvark
             SpriteFont font = Resources.Textures.gameFont;
             // The button icon is placed at a fixed offset of 75 pixels into the measured text,
             // over the "A".
-            Vector2 v = font.MeasureString("Press \"A\" To Continue");
+            Vector2 textSize = font.MeasureString("Press \"A\" To Continue");
 
-            Vector2 position = new Vector2((Utility.SafeArea.centerX) - ((v.X / 2)), (float)y);
+            Vector2 position = new Vector2(Utility.SafeArea.centerX - (textSize.X / 2), y);
             DrawStringWithShadow(spriteBatch, font, "Press \"A\" To Continue",
                 position, color, Color.Black, .99f, .9f, 3);
 
@@ -1901,47 +1889,37 @@ namespace Aardvark
         public static int GetBoardDrawX(int x)
         {
             int offset = Utility.SafeArea.safeArea.X;
-            int newVal = 0;
 
             // The column maps to the left edge of the safe area plus a 2-pixel margin. For
             // example, column 3 is safeArea.X + 3*BLOCK_WIDTH + 2.
-            newVal = (int)(offset + (x * (Constants.BLOCK_WIDTH)) + 2);
-            return newVal;
+            return offset + (x * Constants.BLOCK_WIDTH) + 2;
         }
 
         public static int GetBoardDrawY(int y)
         {
             // Rows start below the score board strip at the top of the safe area.
             int offset = Utility.SafeArea.safeArea.Y + Constants.SCORE_BOARD_OFFSET;
-            int newVal = 0;
 
-            newVal = (int)(offset + (y * (Constants.BLOCK_HEIGHT))+2);
-            return newVal;
+            return offset + (y * Constants.BLOCK_HEIGHT) + 2;
         }
 
         public static int GetBoardBlockX(int x)
         {
             int offset = Utility.SafeArea.safeArea.X;
-            int newVal = 0;
 
             // This is the inverse of GetBoardDrawX without the 2-pixel margin. Integer division
             // truncates, and the result is clamped to a valid column, so points left or right of
             // the grid map to the edge columns.
-            newVal = (int)(((x - offset) / (Constants.BLOCK_WIDTH)));
-
-            return Utility.Limit.Int(newVal, 0, Levels.gridWidth-1);
+            return Utility.Limit.Int((x - offset) / Constants.BLOCK_WIDTH, 0, Levels.gridWidth-1);
         }
 
         public static int GetBoardBlockY(int y)
         {
-            int offset = Utility.SafeArea.safeArea.Y + Constants.SCORE_BOARD_OFFSET; ;
-            int newVal = 0;
+            int offset = Utility.SafeArea.safeArea.Y + Constants.SCORE_BOARD_OFFSET;
 
             // The result is clamped to a valid row the same way, so points above the grid or in
             // the score strip map to row 0.
-            newVal = (int)((y - offset) / (Constants.BLOCK_HEIGHT));
-
-            return Utility.Limit.Int(newVal, 0, Levels.gridHeight-1);
+            return Utility.Limit.Int((y - offset) / Constants.BLOCK_HEIGHT, 0, Levels.gridHeight-1);
         }
 
         #endregion
@@ -2102,7 +2080,6 @@ namespace Aardvark
         /// </summary>
         public static float GetPanFromX(float x)
         {
-            float retVal = 0f;
             float screenRange;
             float pan;
             int leftSide;
@@ -2115,8 +2092,7 @@ namespace Aardvark
             x = x - leftSide;
             pan = x / screenRange;
 
-            retVal = Utility.Limit.Float((pan * 2) - 1, -1, 1);
-            return retVal;
+            return Utility.Limit.Float((pan * 2) - 1, -1, 1);
         }
         #endregion
     }

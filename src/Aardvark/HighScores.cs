@@ -179,7 +179,7 @@ namespace Aardvark
             // 2000 and 3000. With a zero GameObjects.gameId, the first add also generates one.
             for (int i = 1; i <= 10; i++)
             {
-                if (_list.Count < 10) AddScore(new HighScore((int)(i * 1000), "Planet Idiot", 0));
+                if (_list.Count < 10) AddScore(new HighScore(i * 1000, "Planet Idiot", 0));
             }
         }
 

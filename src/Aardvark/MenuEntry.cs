@@ -118,8 +118,6 @@ namespace Aardvark
         {
             Color color = isSelected ? Color.Yellow : Color.White;
 
-            double time = gameTime.TotalGameTime.TotalSeconds;
-
             // Modify the alpha to fade text out during transitions.
             color = new Color(color.R, color.G, color.B, screen.TransitionAlpha);
 
@@ -127,8 +125,6 @@ namespace Aardvark
             ScreenManager screenManager = screen.ScreenManager;
             SpriteBatch spriteBatch = screenManager.SpriteBatch;
             SpriteFont font = screenManager.Font;
-
-            Vector2 origin = new Vector2(0, font.LineSpacing / 2);
 
             Color black = Color.Black;
             // The outline uses half the text's transition alpha, so it fades along with the text.

@@ -160,15 +160,11 @@ namespace Aardvark
             SpriteFont font = ScreenManager.Font;
             Vector2 position = new Vector2(0f, y);
 
-            float transitionOffset = 1;
-
             // Squaring slows movement near the end, e.g. position 0.5 gives offset 0.25.
-            transitionOffset = (float)Math.Pow(TransitionPosition, 2);
+            float transitionOffset = (float)Math.Pow(TransitionPosition, 2);
 
             // Draw each menu entry in turn.
             spriteBatch.Begin();
-
-            position = new Vector2(0, y);
 
             for (int i = 0; i < menuEntries.Count; i++)
             {
@@ -208,7 +204,7 @@ namespace Aardvark
             // The title starts at y 100 and rises by up to 100 pixels as the screen transitions.
             titlePosition.Y -= transitionOffset * 100;
             
-            spriteBatch.DrawString(font, menuTitle, titlePosition + new Vector2(0, 0), titleColor, 0,
+            spriteBatch.DrawString(font, menuTitle, titlePosition, titleColor, 0,
                                    titleOrigin, titleScale, SpriteEffects.None, 0);
             spriteBatch.End();
 

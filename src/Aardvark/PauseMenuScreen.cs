@@ -137,8 +137,8 @@ namespace Aardvark {
 			GameObjects.gameMode = GameMode.playTest;
 			Resources.Audio.Play(SoundEffects.select);
 			Players.Manager.ClearPlayers();
-			Players.Manager.AddPlayer((PlayerIndex)e.PlayerIndex);
-			LoadingScreen.Load(ScreenManager, true, (PlayerIndex)e.PlayerIndex, new GameplayScreen(false));
+			Players.Manager.AddPlayer(e.PlayerIndex);
+			LoadingScreen.Load(ScreenManager, true, e.PlayerIndex, new GameplayScreen(false));
 			// Test play gets 99 lives so the level can be played through without ending on a loss.
 			GameObjects.lives = 99;
 			// The board is copied into editorBoard before play changes it, so the editor can

@@ -315,7 +315,7 @@ namespace Aardvark
 
                                     // The pitch is read before Grow, so it reflects the old level,
                                     // e.g. growLevel 2 gives 0.4.
-                                    float pitch = player.growLevel / (float)5;
+                                    float pitch = player.growLevel / 5f;
                                     // When Grow returns false, only the plain pickup sound plays.
                                     if (player.Grow())
                                     {

@@ -26,15 +26,12 @@ namespace Aardvark.Players
 			{
 				if (p.PlayerIndex == index) return;
 			}
-			int numPlayers = Aardvark.GameObjects.players.Count;
-
 			Player newPlayer = new Player("Guest", index, Aardvark.GameObjects.players.Count);
 			Aardvark.GameObjects.players.Add(newPlayer);
 			
 			/* Need to set up player info within game for profiles after signing in. Will've already
 			 * been done for the initial player(s) who signs in prior to lobby. */
-			SignedInGamerCollection s = Gamer.SignedInGamers;
-			foreach(SignedInGamer gamer in s)
+			foreach(SignedInGamer gamer in Gamer.SignedInGamers)
 			{
 				if (gamer.IsGuest == false && gamer.PlayerIndex == newPlayer.PlayerIndex)
 				{
@@ -58,7 +55,6 @@ namespace Aardvark.Players
 		/// </summary>
 		public static void Update()
 		{
-			List<Player> playersToRemove = new List<Player>();
 			foreach(Player p in Aardvark.GameObjects.players)
 			{
 				if (p != null && p.guest == false)
@@ -76,9 +72,7 @@ namespace Aardvark.Players
 		/// </summary>
 		public static bool IsPlayerSignedIn(PlayerIndex controllerIndex)
 		{
-			SignedInGamerCollection signedInGamers = SignedInGamer.SignedInGamers;
-			
-			foreach (SignedInGamer gamer in signedInGamers)
+			foreach (SignedInGamer gamer in SignedInGamer.SignedInGamers)
 			{
 				if (gamer.PlayerIndex == controllerIndex)
 				{
