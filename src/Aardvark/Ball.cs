@@ -349,9 +349,9 @@ namespace Aardvark
                     // the ball between the paddle ends.
                     this.position.X += (this.launchPlayer.vector.X - this.initialX);
                     this.initialX = this.launchPlayer.vector.X;
-                    if (this.position.X < this.launchPlayer.destinationRectangleLeftEndOfPaddle(0).X + 15)
+                    if (this.position.X < this.launchPlayer.destinationRectangleLeftEndOfPaddle(0).X + Players.Player.END_WIDTH)
                     {
-                        this.position.X = this.launchPlayer.destinationRectangleLeftEndOfPaddle(0).X + 15;
+                        this.position.X = this.launchPlayer.destinationRectangleLeftEndOfPaddle(0).X + Players.Player.END_WIDTH;
                     }
                     else if (position.X > this.launchPlayer.destinationRectangleRightEndOfPaddle(0).X - 20)
                     {
@@ -366,7 +366,7 @@ namespace Aardvark
 		// --------------------------------------------------------------------
 		public int centerOfBall
         {
-			get { return 10; }
+			get { return Constants.BALL_RADIUS; }
 		}
 
 		public int centerOfBallX
@@ -434,7 +434,7 @@ namespace Aardvark
 		/// </summary>
 		private bool brickCollisionCheck()
 		{
-			int[,] brickValues = new int[16, 12];
+			int[,] brickValues = new int[Levels.gridWidth, Levels.gridHeight];
 
             if (encased == true)
             {
@@ -526,7 +526,7 @@ namespace Aardvark
                     {
                         // While encased, leaving the board's vertical range always counts as a
                         // hit.
-                        if (this.position.Y < GameTasks.GetBoardDrawY(0) || this.position.Y + 20 > GameTasks.GetBoardDrawY(11) + 27)
+                        if (this.position.Y < GameTasks.GetBoardDrawY(0) || this.position.Y + 20 > GameTasks.GetBoardDrawY(11) + Constants.BLOCK_HEIGHT)
                         {
                             alwaysCollide = true;
                         }

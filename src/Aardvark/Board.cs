@@ -12,7 +12,7 @@ namespace Aardvark
         /// <summary>
         /// Indexed [x, y], 16 columns by 12 rows, matching SerialBoard's row lists of 16.
         /// </summary>
-        public int[,] bricks = new int[16,12];
+        public int[,] bricks = new int[Levels.gridWidth, Levels.gridHeight];
         public String name = "Unnamed Level";
 
 
@@ -27,7 +27,7 @@ namespace Aardvark
             {
                 return Resources.Textures.DrawingRectangle(
                     GameTasks.GetBoardDrawX(0), GameTasks.GetBoardDrawY(0),
-                    GameTasks.GetBoardDrawX(16 - 2), GameTasks.GetBoardDrawY(12 - 2)
+                    GameTasks.GetBoardDrawX(Levels.gridWidth - 2), GameTasks.GetBoardDrawY(Levels.gridHeight - 2)
                 );
             }
         }
@@ -87,11 +87,11 @@ namespace Aardvark
 
             // Writes the grid row by row, each row 16 wide, because XmlSerializer cannot store a
             // two-dimensional array.
-            foreach (int y in Enumerable.Range(0, 12))
+            foreach (int y in Enumerable.Range(0, Levels.gridHeight))
             {
-                int[] row = new int[16];
+                int[] row = new int[Levels.gridWidth];
 
-                foreach (int x in Enumerable.Range(0, 16))
+                foreach (int x in Enumerable.Range(0, Levels.gridWidth))
                 {
                     row[x] = board.bricks[x, y];
                 }

@@ -1,7 +1,7 @@
 namespace Aardvark
 {
     /// <summary>
-    /// The kinds of game. Arcade must stay first: HighScores tests for mode 0.
+    /// The kinds of game.
     /// </summary>
     public enum GameMode { arcade, coOp, custom, customCoOp, playTest }
 

@@ -132,7 +132,7 @@ namespace Aardvark
         public static int score { get { return _score; } set { _score = value; } }
 
 
-        public static int nextScore = 10000;
+        public static int nextScore = Constants.BONUS_ITEM_INCREMENT;
 
 
         public static int lives = 0;
@@ -281,7 +281,7 @@ namespace Aardvark
         {
             return Resources.Textures.DrawingRectangle(
                     GameTasks.GetBoardDrawX(x) - 2, GameTasks.GetBoardDrawY(y) - 2,
-                    64, 27 
+                    Constants.BLOCK_WIDTH, Constants.BLOCK_HEIGHT
                 );
         }
 

@@ -2063,9 +2063,9 @@ namespace Aardvark
             // Higher type numbers and harder difficulties therefore drop less often.
             if (Utility.Randomizer.Int(12+powerup+difficultyTerm) == 1)
             {
-                // VelnefenMode overrides the type to 8 after the drop is decided, so it changes
-                // what drops but not how often.
-                if ((GameObjects.VelnefenMode)) powerup = 8;
+                // VelnefenMode overrides the type to xtraLife after the drop is decided, so it
+                // changes what drops but not how often.
+                if ((GameObjects.VelnefenMode)) powerup = (int)PowerUps.xtraLife;
 
                 PowerUp newPowerUp = new PowerUp(x, y, (PowerUps)powerup);
 

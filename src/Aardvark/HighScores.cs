@@ -32,12 +32,12 @@ namespace Aardvark
         }
 
         /// <summary>
-        /// Only mode 0 and coOp mark the table valid and store mode and difficulty; any other mode
+        /// Only arcade and coOp mark the table valid and store mode and difficulty; any other mode
         /// keeps playTest with valid false.
         /// </summary>
         public HighScores(GameMode mode, Difficulty difficulty)
         {
-            if (mode == 0 || mode == GameMode.coOp)
+            if (mode == GameMode.arcade || mode == GameMode.coOp)
             {
                 valid = true;
                 this.mode = mode;

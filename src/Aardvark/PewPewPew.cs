@@ -38,9 +38,9 @@ namespace Aardvark
             }
 
             // Brick checks run only while the shot overlaps the rows of the board, give or take
-            // one brick height of 27.
-            if (position.Y < (GameTasks.GetBoardDrawY(11) + 27) &&
-                position.Y > (GameTasks.GetBoardDrawY(0) - 27)
+            // one brick height.
+            if (position.Y < (GameTasks.GetBoardDrawY(11) + Constants.BLOCK_HEIGHT) &&
+                position.Y > (GameTasks.GetBoardDrawY(0) - Constants.BLOCK_HEIGHT)
                 )
             {
                 // Scans every cell the shot's bounds touch, one pixel wider on the left and top.

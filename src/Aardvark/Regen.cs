@@ -6,11 +6,11 @@ namespace Aardvark
     /// </summary>
     public static class Regen
     {
-        public static int[,] regenBricks = new int[16, 12];
+        public static int[,] regenBricks = new int[Levels.gridWidth, Levels.gridHeight];
 
         public static void init()
         {
-            regenBricks = new int[16, 12];
+            regenBricks = new int[Levels.gridWidth, Levels.gridHeight];
         }
 
         public static void reset()

@@ -32,7 +32,7 @@ namespace Aardvark
 
             // Other modes leave the lists empty with valid false; difficulty comes from the
             // parameter, not from highScores.
-            if (mode == 0 || mode == GameMode.coOp)
+            if (mode == GameMode.arcade || mode == GameMode.coOp)
             {
                 valid = true; //just to be safe
                 foreach (HighScore hs in highScores.list)
