@@ -78,16 +78,16 @@ namespace Aardvark
         {
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
             DrawCustom(gameTime, false, 500, 150);
-            SpriteBatch sb = ScreenManager.SpriteBatch;
-            sb.Begin(SpriteSortMode.FrontToBack, BlendState.NonPremultiplied);
+            SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
+            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.NonPremultiplied);
             for (int i = 0; i < Levels.Count; i++)
             {
                 Board b = Levels.GetBoard(i);
                 // Each slot's bricks are drawn at y = 185 + 31 * i, so the third slot (i = 2) is
                 // drawn at y = 247.
-                GameTasks.DrawBricks(b, sb, false, true, positionX + 50, 185 + (i * 31));
+                GameTasks.DrawBricks(b, spriteBatch, false, true, positionX + 50, 185 + (i * 31));
             }
-            sb.End();
+            spriteBatch.End();
         }
 
         void DoAction(int level)
